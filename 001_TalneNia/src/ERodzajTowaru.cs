@@ -1,0 +1,9 @@
+namespace TalneNia
+{
+    public enum ERodzajTowaru
+    {
+        Towar,
+        Usluga,
+        Komplet
+    }
+}

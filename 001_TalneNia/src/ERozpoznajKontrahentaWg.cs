@@ -1,0 +1,10 @@
+namespace TalneNia
+{
+    public enum ERozpoznajKontrahentaWg
+    {
+        Symbol,
+        Nazwa,
+        NIP,
+        EMail
+    }
+}

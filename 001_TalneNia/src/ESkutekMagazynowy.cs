@@ -1,0 +1,8 @@
+namespace TalneNia
+{
+    public enum ESkutekMagazynowy
+    {
+        Wywolaj, 
+        Wycofaj
+    }
+}
