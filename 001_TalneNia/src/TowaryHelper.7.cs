@@ -2,17 +2,13 @@ namespace TalneNia
 {
     using ADODB;
     using TalneNia.eLinkerSupport;
-    using Funkcje;
-    using INTELLIGENTPOINTLib;
     using InsERT;
     using LinkerObjects;
-    using PaczkiLibrary;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
     using System.Runtime.CompilerServices;
-    using FormatoweFunkcje;
 
     public partial class TowaryHelper
     {

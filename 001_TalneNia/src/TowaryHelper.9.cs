@@ -217,7 +217,7 @@ namespace TalneNia
             // Stays "" only if no branch below sets it, and every other branch throws.
             string wartoscDoZnalezienia = "";
 
-            if (klucz == ERozpoznajTowarWg.FullSymbol)
+            if (klucz == ERozpoznajTowarWg.Symbol)
                 wartoscDoZnalezienia = preTowar.Reference;
             else if (klucz == ERozpoznajTowarWg.NazwaTowaru)
                 wartoscDoZnalezienia = preTowar.Name;
@@ -262,7 +262,7 @@ namespace TalneNia
            
             //================================
             // ODNAJDYWANIE PO SYMBOLU
-            if (klucz == ERozpoznajTowarWg.FullSymbol)
+            if (klucz == ERozpoznajTowarWg.Symbol)
             {
                 if ((wartosc != null) && (wartosc != ""))
                 {

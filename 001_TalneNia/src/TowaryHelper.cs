@@ -5,14 +5,23 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace TalneNia
 {
     public partial class TowaryHelper
     {
         #region Zmienne
-        public delegate void PostepPrac(int p, int max);
-        public delegate void PostepPracZOpisem(int p, int max, string o, int idxM, int sMax);
+        /// <summary>
+        /// Progress callback: idx is the current position and suma the total to process.
+        /// </summary>
+        public delegate void PostepPrac(int idx, int suma);
+
+        /// <summary>
+        /// Progress callback with an optional operation description and a second idx/suma pair for
+        /// an outer loop; the defaults are null and 0.
+        /// </summary>
+        public delegate void PostepPracZOpisem(int idx, int suma, string opisOperacji = null, int idxMain = 0, int sumaMain = 0);
         public PostepPrac OnPostepPrac;
         public PostepPracZOpisem OnPostepPracZOpisem;
 

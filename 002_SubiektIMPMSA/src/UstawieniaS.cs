@@ -35,7 +35,7 @@ namespace Subiekt_IMP_MSA
         }
 
         // połączenie z sgt
-        public static SgtHelper SgtHelper = null;
+        public static SGTHelperCore SgtHelper = null;
 
         // linki
         public static string LinkKup = "https://www.addon-vendor.example/moduly/gt/import_ms_allegro.html#kup";
@@ -95,7 +95,7 @@ namespace Subiekt_IMP_MSA
         /// saved configuration.
         /// </summary>
         public static TypyDokumentow TypDokumentu = TypyDokumentow.AutoFsPai;
-        public static EMSA_SkutekMagazynowy SkutekMagazynowy = EMSA_SkutekMagazynowy.Wywolaj;
+        public static ESkutekMagazynowy SkutekMagazynowy = ESkutekMagazynowy.Wywolaj;
         public static bool RewzerwujStanyZK = false;
         public static Magazyn Magazyn;
         public static KategoriaDokumentu Kategoria;
@@ -117,7 +117,7 @@ namespace Subiekt_IMP_MSA
 
         public static List<TypyDokumentow> Lista_TypyDokumentow = TypyDokumentow.Wszystkie();
 
-        public static List<EMSA_SkutekMagazynowy> Lista_SkutkiMag = Enum.GetValues(typeof(EMSA_SkutekMagazynowy)).Cast<EMSA_SkutekMagazynowy>().ToList();
+        public static List<ESkutekMagazynowy> Lista_SkutkiMag = Enum.GetValues(typeof(ESkutekMagazynowy)).Cast<ESkutekMagazynowy>().ToList();
         /// <summary>
         /// These initializers run when the class is first touched, so UstawieniaGlobalne.SgtHelper
         /// must already be set; if it is null, type initialization fails and UstawieniaMS cannot be
