@@ -753,7 +753,7 @@ namespace TalneNia
                 SqlCmd2.Execute(out o1, ref o2, (int)ExecuteOptionEnum.adExecuteNoRecords);
                 
                 ADOREs.Close();
-                return currId + 1;
+                return currId;
             }
             catch (Exception)
             {

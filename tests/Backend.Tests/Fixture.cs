@@ -10,11 +10,15 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// A fresh copy of the sample company (database podmiot_test built from stubs/sql/*.sql), with
+    /// A fresh copy of the sample company (database podmiot_test_<pid> built from stubs/sql/*.sql), with
     /// SGTHelperCore connected to it through the stand-ins as the program connects.
     /// </summary>
     public class BazaFixture : IDisposable
     {
+        /// <summary>
+        /// One database per test run, so that runs side by side don't share one.
+        /// </summary>
+        public static string NazwaBazy { get; } = "podmiot_test_" + System.Diagnostics.Process.GetCurrentProcess().Id;
         public static string Polaczenie { get; private set; }
         public SGTHelperCore Sgt { get; private set; }
         public List<WiadomoscLoga> Log { get; } = new List<WiadomoscLoga>();
@@ -25,18 +29,18 @@ namespace Backend.Tests
             using (var conn = new MySqlConnection(csb.ConnectionString))
             {
                 conn.Open();
-                new MySqlCommand("DROP DATABASE IF EXISTS podmiot_test; CREATE DATABASE podmiot_test CHARACTER SET utf8mb4; USE podmiot_test;", conn).ExecuteNonQuery();
+                new MySqlCommand($"DROP DATABASE IF EXISTS {NazwaBazy}; CREATE DATABASE {NazwaBazy} CHARACTER SET utf8mb4; USE {NazwaBazy};", conn).ExecuteNonQuery();
                 foreach (var plik in Directory.GetFiles(KatalogSql(), "*.sql").OrderBy(p => p, StringComparer.Ordinal))
                     new MySqlCommand(File.ReadAllText(plik), conn).ExecuteNonQuery();
             }
-            csb.Database = "podmiot_test";
+            csb.Database = NazwaBazy;
             Polaczenie = csb.ConnectionString;
             Environment.SetEnvironmentVariable("BACKEND_DB", Polaczenie);
             Sgt = Polacz();
         }
 
         /// <summary>
-        /// A new SGTHelperCore connected to podmiot_test, its helpers reporting into Log.
+        /// A new SGTHelperCore connected to the test database, its helpers reporting into Log.
         /// </summary>
         public SGTHelperCore Polacz()
         {
@@ -53,7 +57,7 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Runs SQL with positional ? values on podmiot_test; the first column of the first row.
+        /// Runs SQL with positional ? values on the test database; the first column of the first row.
         /// </summary>
         public object Skalar(string sql, params object[] wartosci)
         {
@@ -77,7 +81,15 @@ namespace Backend.Tests
             throw new DirectoryNotFoundException("stubs/sql");
         }
 
-        public void Dispose() => Sgt?.Zakoncz();
+        public void Dispose()
+        {
+            Sgt?.Zakoncz();
+            using (var conn = new MySqlConnection(Polaczenie))
+            {
+                conn.Open();
+                new MySqlCommand($"DROP DATABASE {NazwaBazy}", conn).ExecuteNonQuery();
+            }
+        }
     }
 
     [CollectionDefinition("Baza")]
