@@ -353,8 +353,8 @@ namespace TalneNia
             }
 
             // This runs on every call, including when the model already existed, so each variant
-            // currently linked to the model is loaded and saved again before the caller attaches
-            // the new set; the returned id is read before this step and is unaffected by it.
+            // currently linked to the model is detached before the caller attaches the new set;
+            // the returned id is read before this step and is unaffected by it.
             WyczyscWariantyModelu(subModel.IdModeluGT, preModel.Nazwa);
 
             return idModelu;
@@ -505,6 +505,7 @@ namespace TalneNia
                 string symbolTw = (string)(dynamic)tw.Symbol;
                 try
                 {
+                    tw.ModelId = DBNull.Value;
                     tw.Zapisz();
                     if (Worker != null)
                         Worker.ReportProgress(procent, new WiadomoscLoga("Usunięto wariant " + symbolTw + " z modelu " + nazwaModelu, ERodzajInfo.Poprawny));

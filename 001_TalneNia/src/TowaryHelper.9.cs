@@ -330,10 +330,9 @@ namespace TalneNia
             {
                 if ((wartosc != null) && (wartosc != ""))
                 {
-                    // The barcode goes through the same Istnieje/Wczytaj pair as the symbol. Here
-                    // only the value is passed, not which field it belongs to.
-                    if (TwManager.Istnieje(wartosc))
-                        insTowar = TwManager.Wczytaj(wartosc);
+                    // Istnieje/Wczytaj take a symbol, so the barcode is looked up by its own key.
+                    if (TwManager.IstniejeWg(wartosc, InsERT.TowarParamWyszukEnum.gtaTowarWgKoduKreskowego))
+                        insTowar = TwManager.WczytajTowarWg(wartosc, InsERT.TowarParamWyszukEnum.gtaTowarWgKoduKreskowego);
                 }
                 else
                     throw new SystemException("Puste pole Kod Kreskowy towaru");

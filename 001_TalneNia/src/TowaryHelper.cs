@@ -146,13 +146,12 @@ namespace TalneNia
             idxMain = 0;
             sumaMain = 0;
             // The second query returns ids that already satisfy the first one, since it only adds
-            // tw_Zablokowany = 1. Blocked products are therefore in lstIds twice, and each pass
-            // that converts one adds a second LinkerProduct for the same id.
+            // tw_Zablokowany = 1, so only ids not yet in lstIds are added.
             List<int> lstIds = PobierzIdWszyskichDoSklepu();
             List<int> lstIdsUkryte = PobierzIdWszyskichDoSklepuNieaktywnych();
             if (lstIdsUkryte != null && lstIdsUkryte.Count > 0)
             {
-                lstIds.AddRange(lstIdsUkryte);
+                lstIds.AddRange(lstIdsUkryte.Except(lstIds).ToList());
             }
             Towar towarTemp = null;
             for (int i = 0; i < lstIds.Count; i++)
@@ -244,7 +243,7 @@ namespace TalneNia
                 towarBaza = Konwertuj(listaIdTw.First(), false);
                 towarBaza.Reference = model.Nazwa;
 
-                OstatniaZmianaTowarow(listaIdTw);
+                towarBaza.ErpDateEdited = OstatniaZmianaTowarow(listaIdTw);
 
                 //to powoduje, że model nie ma zdjęć
                 towarBaza.DefaultImage = null;

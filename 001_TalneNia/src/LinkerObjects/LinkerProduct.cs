@@ -22,7 +22,7 @@ namespace LinkerObjects
     {
         public int ErpID { get; set; }
         public ProductType Type { get; set; }
-        public bool Active { get; set; }
+        public bool Active { get; set; } = true;
         public DateTime ErpDateEdited { get; set; }
 
         public string Reference { get; set; }
