@@ -83,13 +83,14 @@ namespace TalneNia
                 if (kh == null)
                 {
                     // Must build the symbol exactly as WczytajDane writes it (prefix plus ShopID,
-                    // or ShopRef when ShopID is 0 or less), or contractors created here are never
-                    // found again.
+                    // or ShopRef when ShopID is 0 or less, cut to 20), or contractors created here
+                    // are never found again.
                     string symbol = Przedrostek();
                     if (preKontrahent.ShopID > 0)
                         symbol += preKontrahent.ShopID.ToString();
                     else
                         symbol += preKontrahent.ShopRef;
+                    symbol = symbol.Length > 20 ? symbol.Substring(0, 20) : symbol;
                     try
                     {
                         kh = Znajdz(symbol, ERozpoznajKontrahentaWg.Symbol);
@@ -133,16 +134,14 @@ namespace TalneNia
             {
                 if (klucz == ERozpoznajKontrahentaWg.Symbol)
                 {
-                    // Always uses ShopRef, even when ShopID is set, so this can miss contractors
-                    // whose symbol was built from ShopID.
-                    kh = Znajdz(Przedrostek() + preKontrahent.ShopRef, klucz);
+                    // The symbol as WczytajDane builds it: ShopID when set, otherwise ShopRef.
+                    kh = Znajdz(Przedrostek() + (preKontrahent.ShopID > 0 ? preKontrahent.ShopID.ToString() : preKontrahent.ShopRef), klucz);
                 }
                 else if (klucz == ERozpoznajKontrahentaWg.Nazwa)
                 {
-                    kh = Znajdz(preKontrahent.CompanyName, klucz);
-                    // A person has no company name, so an empty CompanyName throws before the
-                    // first-and-last-name fallback is reached, and the caller sees an error
-                    // instead of the fallback.
+                    // A person has no company name; then only the first-and-last-name search runs.
+                    if (!Funkcje.CzyPusty(preKontrahent.CompanyName))
+                        kh = Znajdz(preKontrahent.CompanyName, klucz);
                     if (kh == null)
                     {
                         kh = Znajdz(preKontrahent.FirstName + " " + preKontrahent.LastName, klucz);
@@ -183,8 +182,6 @@ namespace TalneNia
                     {
                         if (wartosc != null && wartosc != "")
                         {
-                            // For both Symbol and NIP the check uses the lookup mode, but the load
-                            // is by the bare value passed to Wczytaj.
                             if (KhManager.IstniejeWg(wartosc, InsERT.KontrahentParamWyszukEnum.gtaKontrahentWgSymbolu))
                             {
                                 kh = KhManager.Wczytaj(wartosc);
@@ -207,7 +204,12 @@ namespace TalneNia
                         {
                             if (KhManager.IstniejeWg(wartosc, InsERT.KontrahentParamWyszukEnum.gtaKontrahentWgNip))
                             {
-                                kh = KhManager.Wczytaj(wartosc);
+                                // Wczytaj takes an ID or a symbol, so the ID is read by the NIP of the main address.
+                                Command cmd = new Command { CommandText = "SELECT adr_IdObiektu FROM adr__Ewid WHERE adr_TypAdresu = 1 AND REPLACE(adr_NIP, '-', '') = ?" };
+                                cmd.Parameters.Append(cmd.CreateParameter("adr_NIP", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 20, wartosc.Replace("-", "")));
+                                rs.Open(cmd, SubConn);
+                                kh = KhManager.Wczytaj(rs.Fields["adr_IdObiektu"].Value);
+                                rs.Close();
                                 if (kh.Aktywny == false)
                                 {
                                     kh.Zamknij();
@@ -584,9 +586,7 @@ namespace TalneNia
             else
                 symbol += preKontrahent.ShopRef;
 
-            // The symbol is cut to 20 characters. Example: prefix "SKLEP-" plus a 16-digit ID
-            // gives 22 characters and is cut to 20. A cut symbol no longer matches the one
-            // searched for in Znajdz.
+            // The symbol is cut to 20 characters, as Znajdz cuts the one it searches for.
             symbol = symbol.Length > 20 ? symbol.Substring(0, 20) : symbol;
 
             kh.Symbol = symbol;

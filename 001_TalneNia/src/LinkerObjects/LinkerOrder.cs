@@ -62,12 +62,12 @@ namespace LinkerObjects
     public class LinkerCustomer
     {
         public int ShopID { get; set; }
-        public string ShopRef { get; set; }
-        public string CompanyName { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public string Email { get; set; }
-        public string VatID { get; set; }
+        public string ShopRef { get; set; } = "";
+        public string CompanyName { get; set; } = "";
+        public string FirstName { get; set; } = "";
+        public string LastName { get; set; } = "";
+        public string Email { get; set; } = "";
+        public string VatID { get; set; } = "";
         public LinkerAddress Address { get; set; } = new LinkerAddress();
         public LinkerAddress AddressDelivery { get; private set; }
 
@@ -82,17 +82,17 @@ namespace LinkerObjects
     /// </summary>
     public class LinkerAddress
     {
-        public string Name { get; set; }
-        public string Name1Line { get; set; }
-        public string Name2Line { get; set; }
-        public string StreetName { get; set; }
-        public string StreetNumber { get; set; }
-        public string LocalNumber { get; set; }
-        public string PostCode { get; set; }
-        public string City { get; set; }
-        public string Country { get; set; }
-        public string Phone { get; set; }
-        public string PhoneMobile { get; set; }
-        public string VAT_ID { get; set; }
+        public string Name { get; set; } = "";
+        public string Name1Line { get; set; } = "";
+        public string Name2Line { get; set; } = "";
+        public string StreetName { get; set; } = "";
+        public string StreetNumber { get; set; } = "";
+        public string LocalNumber { get; set; } = "";
+        public string PostCode { get; set; } = "";
+        public string City { get; set; } = "";
+        public string Country { get; set; } = "";
+        public string Phone { get; set; } = "";
+        public string PhoneMobile { get; set; } = "";
+        public string VAT_ID { get; set; } = "";
     }
 }
