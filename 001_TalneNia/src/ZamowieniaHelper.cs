@@ -322,6 +322,7 @@ namespace TalneNia
                         if (panstwo != null)
                         {
                             Kh.AdrDostPanstwo = panstwo.ID;
+                            idPanstwa = panstwo.ID;
                         }
                         else
                         {
@@ -336,9 +337,8 @@ namespace TalneNia
                     throw new Exception("Błąd podczas wczytywania kraju: " + e.Message);
                 }
 
-                // The lookup always uses the Polish country ID. A foreign country found above is
-                // written only to the contractor's AdrDostPanstwo, not to the searched or newly
-                // added address.
+                // The lookup and a newly added address use the Polish country ID, or the foreign
+                // country found above (also written to the contractor's AdrDostPanstwo).
                 int indexAdresu = ZnajdzAdresDostawy(preZamowienie.DeliveryAddress, idPanstwa);
                 if (indexAdresu > 0)
                 {
@@ -547,7 +547,7 @@ namespace TalneNia
                     SuPozycja idDodanejPozycji = null;
                     // The count of positions before Dodaj is kept so a position that the ERP adds
                     // on its own together with the product (the count grows by more than one) can
-                    // be found at index count+1.
+                    // be found at index count+2 (positions are numbered from 1, the product is at count+1).
                     int czyJestUslugaTransportu = pozycjeZam.Liczba;
                     idDodanejPozycji = (pozycjeZam.Dodaj(idTw));
                     // Equal non-zero net and gross prices after discount are read as a VAT-free
@@ -567,7 +567,7 @@ namespace TalneNia
                         // positions and each of the four prices is halved onto each. For example,
                         // a gross price of 100 gives 50 on each, so the pair still totals the shop
                         // price.
-                        pozycjaUslugaTransportu = pozycjeZam[czyJestUslugaTransportu + 1];
+                        pozycjaUslugaTransportu = pozycjeZam[czyJestUslugaTransportu + 2];
                         pozycjaUslugaTransportu.IloscJm = prePozycja.Quantity;
 
                         // Each price is set only when positive, so a zero or negative shop price
