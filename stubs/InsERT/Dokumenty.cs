@@ -30,7 +30,7 @@ namespace InsERT
             "dok_DataWyst", "dok_DataSprzedazy", "dok_DataOtrzymania", "dok_DataZakonczenia", "dok_PlatnikId", "dok_OdbiorcaId", "dok_KatId",
             "dok_AdresDostawyId", "dok_Status", "dok_Rezerwacja", "dok_Uwagi", "dok_Waluta", "dok_LiczonyOdCenBrutto", "dok_WartNetto",
             "dok_WartBrutto", "dok_PlatGotowka", "dok_PlatPrzelew", "dok_PlatKartaId", "dok_PlatKarta", "dok_PlatKredytId", "dok_PlatKredyt",
-            "dok_PlatRatyId", "dok_PlatRaty", "dok_FlagaId" };
+            "dok_PlatRatyId", "dok_PlatRaty", "dok_FlagaId", "dok_SkutekMagazynowy" };
 
         internal readonly Subiekt sub;
         private readonly string symbol;
@@ -67,7 +67,7 @@ namespace InsERT
             PlatnoscKartaId = (int?)W("dok_PlatKartaId") ?? 0; PlatnoscKartaKwota = (decimal)W("dok_PlatKarta");
             PlatnoscKredytId = (int?)W("dok_PlatKredytId") ?? 0; PlatnoscKredytKwota = (decimal)W("dok_PlatKredyt");
             PlatnoscRatyId = (int?)W("dok_PlatRatyId") ?? 0; PlatnoscRatyKwota = (decimal)W("dok_PlatRaty");
-            flagaId = W("dok_FlagaId");
+            flagaId = W("dok_FlagaId"); SkutekMagazynowy = (bool)W("dok_SkutekMagazynowy");
             foreach (var p in Sql.Wiersze(sub, "SELECT ob_Id, ob_TowId, ob_UslJednNazwa, ob_Opis, ob_Ilosc, ob_VatId, ob_CenaNettoPrzed, ob_CenaBruttoPrzed, ob_CenaNetto, ob_CenaBrutto, ob_WartNetto, ob_WartBrutto FROM dok_Pozycja WHERE ob_DokId = ? ORDER BY ob_Lp", id))
                 Pozycje.lista.Add(new SuPozycja(this, p));
             kwota = Suma();
@@ -88,6 +88,8 @@ namespace InsERT
         public bool AutoPrzeliczanie { get; set; } = true;
         public SubiektDokumentStatusEnum StatusDokumentu { get; set; }
         public bool Rezerwacja { get; set; }
+        /// <summary>Czy dokument zmienia stany magazynowe (wywołany) czy nie (wycofany).</summary>
+        public bool SkutekMagazynowy { get; set; } = true;
         public decimal PlatnoscGotowkaKwota { get; set; }
         public decimal PlatnoscPrzelewKwota { get; set; }
         public int PlatnoscKartaId { get; set; }
@@ -169,7 +171,7 @@ namespace InsERT
                 DataWystawienia, D(DataSprzedazy), D(DataOtrzymania), D(DataZakonczeniaDostawy), KontrahentId, KontrahentId, Id(KategoriaId),
                 Id(AdresDostawyId), (int)StatusDokumentu, Rezerwacja, Uwagi ?? "", waluta, LiczonyOdCenBrutto, Pozycje.lista.Sum(p => p.WartoscNettoPoRabacie),
                 kwota, PlatnoscGotowkaKwota, PlatnoscPrzelewKwota, Id(PlatnoscKartaId), PlatnoscKartaKwota, Id(PlatnoscKredytId), PlatnoscKredytKwota,
-                Id(PlatnoscRatyId), PlatnoscRatyKwota, flagaId, id };
+                Id(PlatnoscRatyId), PlatnoscRatyKwota, flagaId, SkutekMagazynowy, id };
             Sql.Wykonaj(sub, "UPDATE dok__Dokument SET " + string.Join(", ", Kolumny.Select(k => k + " = ?")) + " WHERE dok_Id = ?", wartosci);
             for (int i = 0; i < Pozycje.lista.Count; i++)
                 Pozycje.lista[i].Zapisz(id, i + 1);

@@ -83,6 +83,7 @@ CREATE TABLE dok__Dokument (
   dok_AdresDostawyId INT NULL,
   dok_Status INT NOT NULL DEFAULT 0,
   dok_Rezerwacja TINYINT(1) NOT NULL DEFAULT 0,
+  dok_SkutekMagazynowy TINYINT(1) NOT NULL DEFAULT 1,
   dok_Uwagi VARCHAR(500) NOT NULL DEFAULT '',
   dok_Waluta VARCHAR(3) NOT NULL DEFAULT 'PLN',
   dok_LiczonyOdCenBrutto TINYINT(1) NOT NULL DEFAULT 0,
