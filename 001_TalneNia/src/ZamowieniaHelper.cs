@@ -711,9 +711,9 @@ namespace TalneNia
                 if (idTw > 0)
                 {
                     SuPozycja idDodanejPozycji = (pozycjeZam.Dodaj(idTw));
-                    // Here only the prices before discount are set. Equal net and gross prices
-                    // also select the 0% VAT rate, including when both are 0.
-                    if (cenaBruttoJm == cenaNettoJm)//po rabacie
+                    // Here only the prices before discount are set. Equal non-zero net and gross
+                    // prices also select the 0% VAT rate.
+                    if (cenaNettoJm > 0 && cenaBruttoJm == cenaNettoJm)//po rabacie
                     {
                         StawkaVAT stawka = SGTHelper.StawkiVAT().Where(s => s.Stawka == 0).First();
                         if (stawka != null)

@@ -118,9 +118,6 @@ namespace TalneNia
         /// </summary>
         public bool Podstawowy { get; set; }
 
-        /// <summary>
-        /// Waluta is never set by either constructor, so it stays null unless assigned later.
-        /// </summary>
         public Rachunek(int id, string nazwa)
         {
             this.ID = id;

@@ -556,8 +556,7 @@ namespace TalneNia
         {
             var doReturn = new List<Rachunek>();
             var rs = new Recordset();
-            // The filter on rb_TypObiektu = 0 restricts the results to one object type. The
-            // selected currency column is never read.
+            // The filter on rb_TypObiektu = 0 restricts the results to one object type.
             string sqlQuery = "SELECT rb_Id, rb_Nazwa, rb_IdWaluty, rb_Podstawowy FROM rb__RachBankowy WHERE rb_TypObiektu = 0";
 
             rs.CursorLocation = CursorLocationEnum.adUseClient;
@@ -566,7 +565,7 @@ namespace TalneNia
             {
                 // rb_Podstawowy is cast directly to Boolean, so a null value in that column would
                 // throw.
-                doReturn.Add(new Rachunek((int)rs.Fields["rb_Id"].Value, rs.Fields["rb_Nazwa"].Value.ToString(), (Boolean)rs.Fields["rb_Podstawowy"].Value));
+                doReturn.Add(new Rachunek((int)rs.Fields["rb_Id"].Value, rs.Fields["rb_Nazwa"].Value.ToString(), (Boolean)rs.Fields["rb_Podstawowy"].Value) { Waluta = rs.Fields["rb_IdWaluty"].Value.ToString() });
                 rs.MoveNext();
             }
             rs.Close();

@@ -173,13 +173,16 @@ namespace Backend.Tests
             z.DodajPozycje(2, 2, 40.65m, 50m);
             z.DodajPozycje(1, 1, 7m, 7m);
             z.DodajPozycje(-1, 1, 7m, 7m);
+            z.DodajPozycje(1, 1, 0m, 0m);
             int id = z.Zapisz(o);
 
-            Assert.Equal(2L, f.Skalar("SELECT COUNT(*) FROM dok_Pozycja WHERE ob_DokId = ?", id));
+            Assert.Equal(3L, f.Skalar("SELECT COUNT(*) FROM dok_Pozycja WHERE ob_DokId = ?", id));
             Assert.Equal(2m, Poz("ob_Ilosc", id, 1));
             Assert.Equal(100m, Poz("ob_WartBrutto", id, 1));
             Assert.Equal(f.Skalar("SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Stawka = 0"), Poz("ob_VatId", id, 2));
             Assert.Equal(7m, Poz("ob_WartBrutto", id, 2));
+            Assert.Equal(f.Skalar("SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Stawka = 23"), Poz("ob_VatId", id, 3));
+            Assert.Equal((20m, 24.60m), ((decimal)Poz("ob_WartNetto", id, 3), (decimal)Poz("ob_WartBrutto", id, 3)));
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace Backend.Tests
         public void RachunkiPodmiotu_StawkiVAT_Panstwa_GrupyKontrahentow()
         {
             var r = Assert.Single(sgt.RachunkiPodmiotu());
-            Assert.Equal((1, "Rachunek podstawowy", true), (r.ID, r.Nazwa, r.Podstawowy));
+            Assert.Equal((1, "Rachunek podstawowy", "PLN", true), (r.ID, r.Nazwa, r.Waluta, r.Podstawowy));
 
             var vat = sgt.StawkiVAT();
             Assert.Equal(new[] { 23m, 8m, 5m, 0m }, vat.Select(x => x.Stawka));
