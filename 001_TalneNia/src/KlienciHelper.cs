@@ -237,8 +237,9 @@ namespace TalneNia
 
                             while (!rs.EOF)
                             {
-                                // Each row replaces kh, so with several matches only the last one
-                                // loaded is kept open and closed before the throw.
+                                // Each row closes the contractor loaded before and replaces kh, so
+                                // with several matches only the last one is open, closed before the throw.
+                                kh?.Zamknij();
                                 kh = KhManager.Wczytaj(rs.Fields["kh_Id"].Value);
                                 ileWynikow++;
                                 rs.MoveNext();
@@ -272,6 +273,7 @@ namespace TalneNia
 
                             while (!rs.EOF)
                             {
+                                kh?.Zamknij();
                                 kh = KhManager.Wczytaj(rs.Fields["kh_Id"].Value);
                                 ileWynikow++;
                                 rs.MoveNext();
@@ -502,6 +504,7 @@ namespace TalneNia
                 }
                 catch (Exception e)
                 {
+                    try { kh.Zamknij(); } catch { }
                     throw new Exception("Błąd dodawania adresu dostawy: " + e.Message);
                 }
             }

@@ -65,12 +65,13 @@ namespace TalneNia
 
 				try
 				{
-					// Failing to find the VAT id leaves TaxRate unset without logging.
+					// Failing to find the VAT id leaves TaxRate unset and is logged.
 					StawkaVAT vat = SGTHelper.StawkiVAT().Where(s => s.ID == tw.SprzedazVatId).First();
 					t.TaxRate = vat.Stawka;
 				}
-				catch (Exception)
+				catch (Exception e)
 				{
+					Worker?.ReportProgress(-1, new WiadomoscLoga($"Błąd przy pobieraniu stawki VAT [{tw.Symbol}] {tw.Nazwa}: {e.Message}", ERodzajInfo.Blad));
 				}
 
 				return t;

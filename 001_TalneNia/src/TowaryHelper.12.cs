@@ -127,7 +127,7 @@ namespace TalneNia
             TwZdjecia zdjeciaNowe = tw.Zdjecia;
             try
             {
-                if (preTowar.DefaultImage != null)
+                if (preTowar.DefaultImage != null && !(Worker != null && Worker.CancellationPending))
                 {
                     InsERT.TwZdjecie zdj = PobierzZdjecie(tw, preTowar.DefaultImage);
                     if (zdj != null)
@@ -156,6 +156,8 @@ namespace TalneNia
                 // added above. It is checked before each add, so the total never goes past
                 // Towary_ZDJECIA_MAX through this loop.
                 if (zdjeciaNowe.Liczba >= SGTHelper.Ustawienia.Towary_ZDJECIA_MAX) break;
+                // A cancelled search reports no match, so no image is added after cancellation.
+                if (Worker != null && Worker.CancellationPending) break;
                 try
                 {
                     if (CzyAsortymentMaTakieZdjecie(tw,preTowar.Images[i]) == false)
@@ -205,8 +207,8 @@ namespace TalneNia
             InsERT.TwZdjecie zdj=null;
             for (int i = 1; i <= zdjecia.Liczba; i++)
             {
-                // On cancellation this returns false, so the caller will add the image even if a
-                // later photo matches.
+                // On cancellation this returns false even if a later photo matches; the caller
+                // adds nothing once cancelled.
                 if (Worker != null && Worker.CancellationPending) break;
 
                 zdj = zdjecia[i];

@@ -89,7 +89,10 @@ namespace TalneNia
                                         Worker?.ReportProgress(1, new WiadomoscLoga($"Nie udało się dodać do Subiekta Cechy \"{cecha}\"", ERodzajInfo.BlokujacyBlad));
                                 }
                                 else
+                                {
                                     tw.Cechy.Dodaj(ID_atr);
+                                    cechy.Add(new ProductFeatureForDescription(nazwaAtr, wartoscAtr, -1, -1));
+                                }
                             }
                         }
                     }
@@ -163,9 +166,9 @@ namespace TalneNia
                 if (!string.IsNullOrEmpty(preTowar.DescriptionHTML)) tw.Charakterystyka = preTowar.DescriptionHTML;
                 if (!string.IsNullOrEmpty(preTowar.Notes)) tw.Uwagi = preTowar.Notes;
                 if (!Funkcje.CzyPusty(preTowar.SupplierReference)) tw.SymbolUDostawcy = preTowar.SupplierReference;
-                // Runs after the lookup above and overwrites its VatId with PobierzIdVAT; the cast
-                // to int drops any fraction, so 5.5 becomes 5.
-                if (preTowar.TaxRate.HasValue) tw.SprzedazVatId = PobierzIdVAT((int)preTowar.TaxRate);
+                // Runs after the lookup above and, for a whole rate, takes the rate whose symbol is
+                // that number; a fractional rate such as 5.5 keeps the rate found above.
+                if (preTowar.TaxRate.HasValue && preTowar.TaxRate % 1 == 0) tw.SprzedazVatId = PobierzIdVAT((int)preTowar.TaxRate);
                 if (!string.IsNullOrEmpty(preTowar.Unity)) tw.Miary.Podstawowa = preTowar.Unity;
 
                 try

@@ -61,9 +61,8 @@ namespace TalneNia
                 List<byte[]> listaZdjec = new List<byte[]>();
                 if (preModel.ProductData.DefaultImage != null)
                 {
-                    // DefaultImage is appended to the end, so it becomes index 0 only when Images
-                    // was empty. Otherwise the earlier first image stays the default.
-                    preModel.ProductData.Images.Add(preModel.ProductData.DefaultImage);
+                    // DefaultImage goes to index 0, so it stays the default ahead of the other images.
+                    preModel.ProductData.Images.Insert(0, preModel.ProductData.DefaultImage);
                 }
                 if (preModel.ProductData.Images.Count > 0 || preModel.Combinations.Count > 0)
                 {

@@ -39,7 +39,7 @@ namespace TalneNia
                         identyfikator = (int)(dynamic)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.KodKreskowy:
-                        towar = TwManager.WczytajTowar(wartosc);
+                        towar = TwManager.WczytajTowarWg(wartosc, TowarParamWyszukEnum.gtaTowarWgKoduKreskowego);
                         identyfikator = (int)(dynamic)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.SymbolDostawcy:
@@ -190,6 +190,8 @@ namespace TalneNia
                 asorModel.Symbol = (string)(dynamic)towarBazowy.Symbol;
                 asorModel.Nazwa = (string)(dynamic)towarBazowy.Nazwa;
                 asorModel.Opis = (string)(dynamic)towarBazowy.Opis;
+                towarBazowy.Zamknij(); //zwalnianie z użycia
+                towarBazowy = null;
 
                 try
                 {

@@ -506,9 +506,10 @@ namespace TalneNia
                     int iIleWynikow = 0;
                     while (!rekordy.EOF)
                     {
-                        // Each row loads a product and leaves it open. Only the last one loaded
-                        // stays in insTowar. With zero rows insTowar stays null, and the method
-                        // returns null.
+                        // Each row closes the product loaded before and loads its own, so only the
+                        // last one stays open in insTowar. With zero rows insTowar stays null, and
+                        // the method returns null.
+                        insTowar?.Zamknij();
                         insTowar = TwManager.Wczytaj((int)rekordy.Fields["tw_Id"].Value);
                         iIleWynikow++;
                         rekordy.MoveNext();
@@ -517,8 +518,8 @@ namespace TalneNia
 
                     if (iIleWynikow > 1)
                     {
-                        // Only the last loaded product is closed before the throw. Products loaded
-                        // in earlier loop passes are not closed here.
+                        // The last loaded product is closed before the throw; earlier ones were
+                        // closed in the loop.
                         insTowar.Zamknij();
                         throw new SystemException("Istnieje kilka towarów (" + iIleWynikow.ToString() + ") o polu własnym: " + wartosc);
                     }

@@ -25,6 +25,7 @@ namespace TalneNia
 
         public SuDokument Zamowienie;
         private SuPozycje pozycjeZam;
+        private int typDokumentuGT = 16;
 
         private enum EPoziomCen
         {
@@ -165,7 +166,7 @@ namespace TalneNia
         {
             // Unlike Przygotuj, this uses the caller's document type and sets the sale date. It
             // puts the shop order number into Podtytul and leaves NumerOryginalny unset, so the
-            // duplicate check in Zapisz compares against the document's default value.
+            // duplicate check in Zapisz looks up the Podtytul.
             Utworz(typ, preZamowienie);
 
             if (preZamowienie.DeliveryAddress != null)
@@ -769,15 +770,17 @@ namespace TalneNia
             int retVal = -1;
             try
             {
-                // The duplicate check looks up the current NumerOryginalny among type-16 documents
-                // in the current warehouse. A match discards this document, logs a warning and
-                // returns 0, so callers must treat 0 as "already exists" and -1 as failure.
-                DbRetUni numerIsta = ZnajdzWgNrOryg(Zamowienie.NumerOryginalny, 16, Sub.MagazynId);
+                // The duplicate check looks up the current NumerOryginalny (the Podtytul when it is
+                // unset) among documents of this document's type in the current warehouse. A
+                // match discards this document, logs a warning and returns 0, so callers must
+                // treat 0 as "already exists" and -1 as failure.
+                string numerOryg = Funkcje.CzyPusty(Zamowienie.NumerOryginalny) ? Zamowienie.Podtytul : Zamowienie.NumerOryginalny;
+                DbRetUni numerIsta = ZnajdzWgNrOryg(numerOryg, typDokumentuGT, Sub.MagazynId);
                 if (numerIsta != null)
                 {
                     Magazyn magOld = SGTHelper.Magazyny().Where(x => x.Id == Sub.MagazynId).FirstOrDefault();
                     string Nazwa = (magOld != null ? magOld.Symbol : "ID=" + Sub.MagazynId.ToString());
-                    Worker?.ReportProgress(-1, new WiadomoscLoga("Zamówienie o nr oryginalnym " + this.Zamowienie.NumerOryginalny + " i na magazynie " + Nazwa + " już istnieje w Subiekcie pod numerem: " + numerIsta.Value, ERodzajInfo.Ostrzezenie));
+                    Worker?.ReportProgress(-1, new WiadomoscLoga("Zamówienie o nr oryginalnym " + numerOryg + " i na magazynie " + Nazwa + " już istnieje w Subiekcie pod numerem: " + numerIsta.Value, ERodzajInfo.Ostrzezenie));
                     Skasuj();
                     return 0;
                 }
@@ -806,8 +809,9 @@ namespace TalneNia
                 }
                 catch { }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Worker?.ReportProgress(-1, new WiadomoscLoga("Błąd podczas zapisywania dokumentu: " + e.Message, ERodzajInfo.Blad));
                 try
                 {
                     Zamowienie.Zamknij();
@@ -864,7 +868,7 @@ namespace TalneNia
                         // The prefix is added only when the truncated name does not already start
                         // with it, ignoring case. Without that check a symbol could carry the
                         // prefix twice.
-                        if (usluga == null && SGTHelper.Ustawienia.Towary_DodawajPrzedrostek && !nazwa.ToLower().StartsWith(SGTHelper.Ustawienia.Towary_Przedrostek))//brak przedrostka
+                        if (usluga == null && SGTHelper.Ustawienia.Towary_DodawajPrzedrostek && !nazwa.ToLower().StartsWith(SGTHelper.Ustawienia.Towary_Przedrostek.ToLower()))//brak przedrostka
                         {
                             nazwa = SGTHelper.Towary.Przedrostek() + nazwa;
                             nazwa = (nazwa.Length > 20 ? nazwa.Substring(0, 20) : nazwa);
@@ -1032,6 +1036,8 @@ namespace TalneNia
             {
                 typ = EnumsDlaComboBox.TypyDokumentow.ZK;
             }
+            // dok_Typ of the document made below, for the duplicate check in Zapisz.
+            typDokumentuGT = typ.Typ_GT >= 0 ? typ.Typ_GT : (preZamowienie.SellDocType == EDocTypes.Paragon ? EnumsDlaComboBox.TypyDokumentow.PA.Typ_GT : EnumsDlaComboBox.TypyDokumentow.FS.Typ_GT);
 
             // The Auto types choose a receipt (PAi or PA) when the order asks for a receipt, and
             // an invoice otherwise. Types not listed leave Zamowienie unchanged.

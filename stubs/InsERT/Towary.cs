@@ -30,12 +30,6 @@ namespace InsERT
         public Towar WczytajTowarWg(string wartosc, TowarParamWyszukEnum wg) =>
             new Towar(sub, IdWg(wartosc, wg) ?? throw new Exception("Nie znaleziono towaru: " + wartosc));
 
-        /// <summary>Wyszukuje wg symbolu, a gdy go nie ma, wg podstawowego kodu kreskowego.</summary>
-        public Towar WczytajTowar(string wartosc) =>
-            new Towar(sub, IdWg(wartosc, TowarParamWyszukEnum.gtaTowarWgSymbolu)
-                ?? IdWg(wartosc, TowarParamWyszukEnum.gtaTowarWgKoduKreskowego)
-                ?? throw new Exception("Nie znaleziono towaru: " + wartosc));
-
         private int? Id(object klucz) => klucz is string s
             ? IdWg(s, TowarParamWyszukEnum.gtaTowarWgSymbolu)
             : (int?)Sql.Skalar(sub, "SELECT tw_Id FROM tw__Towar WHERE tw_Id = ?", Convert.ToInt32(klucz));

@@ -125,6 +125,10 @@ namespace Backend.Tests
             Assert.StartsWith(symbol, (string)Dok("dok_NrPelny", id));
             Assert.Equal(o.ShopOrderNumber, Dok("dok_Podtytul", id));
             Assert.Equal(o.Date, Dok("dok_DataSprzedazy", id));
+
+            z.PrzygotujDlaMsAllegro(o, (TypyDokumentow)typeof(TypyDokumentow).GetField(typ).GetValue(null));
+            z.DodajPozycje(1, 1, 20m, 24.60m);
+            Assert.Equal(0, z.Zapisz(o));
         }
 
         [Fact]

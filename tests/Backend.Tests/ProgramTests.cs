@@ -69,6 +69,7 @@ namespace Backend.Tests
             UstawieniaMS.PobierzUstawienia();
 
             Assert.Same(TypyDokumentow.ZK, UstawieniaMS.TypDokumentu);
+            Assert.Same(TypyDokumentow.ZK, UstawieniaMS.TypDokumentu.Typ);
             Assert.Equal(ESkutekMagazynowy.Wycofaj, UstawieniaMS.SkutekMagazynowy);
             Assert.Equal(mag.Id, UstawieniaMS.Magazyn.Id);
             Assert.Equal(kat.ID, UstawieniaMS.Kategoria.ID);

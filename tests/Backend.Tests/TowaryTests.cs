@@ -153,11 +153,12 @@ namespace Backend.Tests
             Assert.Equal(Obraz(10), lt.ProductData.DefaultImage);
             Assert.Equal(new[] { Obraz(11), Obraz(12) }, lt.ProductData.Images);
 
-            var mod = new LinkerProduct(new LinkerProductBase());
+            var mod = new LinkerProduct(new LinkerProductBase { DefaultImage = Obraz(23), Images = { Obraz(24) } });
             mod.Combinations.Add(new LinkerProductCombination(new LinkerProductBase { Reference = v1.Reference }));
             mod.Combinations.Add(new LinkerProductCombination(new LinkerProductBase { Reference = v2.Reference }));
             T.Pobierz_Zdjecia(mod);
-            Assert.Equal(new[] { 20, 21, 22 }, mod.ProductData.Images.Select(z => (int)z[3]).OrderBy(b => b));
+            Assert.Equal(Obraz(23), mod.ProductData.Images.First());
+            Assert.Equal(new[] { 20, 21, 22, 23, 24 }, mod.ProductData.Images.Select(z => (int)z[3]).OrderBy(b => b));
         }
 
         // 2. Adding and updating a card
@@ -252,6 +253,8 @@ namespace Backend.Tests
             Assert.Equal(id, (int)wgUstawien.Identyfikator);
             wgUstawien.Zamknij();
             Assert.Equal(-1, T.CzyIstniejeAsor(new LinkerProductBase(), ERozpoznajTowarWg.Symbol));
+            var q = Nowy(); q.BarCodes.Add(u);
+            Assert.Equal(T.Dodaj(q), T.CzyIstnieje(u, ERozpoznajTowarWg.KodKreskowy));
             Assert.Equal(id, T.CzyIstnieje(new LinkerProductOnOrder { Reference = u }));
             Assert.Equal(-1, T.CzyIstnieje(new LinkerProductOnOrder { Reference = Unik("BRAK") }));
             Assert.Equal(id, T.PobierzId(p.Name));

@@ -34,11 +34,12 @@ namespace TalneNia.EnumsDlaComboBox
 
         /// <summary>
         /// The constructor is private, so the static fields below are the only instances apart from
-        /// ones made with the public parameterless constructor.
+        /// ones made with the public parameterless constructor. Each field passes itself while it is
+        /// still null, so Typ then points at the instance being made.
         /// </summary>
         private TypyDokumentow(TypyDokumentow rozpoznawajWg, string nazwa, int typGT)
         {
-            this.Typ = rozpoznawajWg;
+            this.Typ = rozpoznawajWg ?? this;
             this.Nazwa = nazwa;
             this.Typ_GT = typGT;
         }
