@@ -37,7 +37,7 @@ namespace Subiekt_IMP_MSA
             if (UstawieniaMS.Magazyn != null)
                 sgt.Ustawienia.MagazynId = UstawieniaMS.Magazyn.Id;
             sgt.Ustawienia.KategoriaDokId = UstawieniaMS.Kategoria?.ID ?? -1;
-            sgt.Ustawienia.RezerwujStanyZK = UstawieniaMS.RewzerwujStanyZK;
+            sgt.Ustawienia.RezerwujStanyZK = UstawieniaMS.RezerwujStanyZK;
             sgt.Ustawienia.KontrahenciGrupaId = UstawieniaMS.GrupaKh?.ID ?? -1;
 
             for (int i = 0; i < wiersze.Count && worker?.CancellationPending != true; i++)
@@ -85,7 +85,7 @@ namespace Subiekt_IMP_MSA
             ZamowieniaHelper zh = sgt.Zamowienia;
             zh.PrzygotujDlaMsAllegro(zam, typ);
             if (typ == TypyDokumentow.ZK)
-                zh.UstawStatusZK(UstawieniaMS.RewzerwujStanyZK ? StatusyZK.Rezerwuj : StatusyZK.Nierezerwuj);
+                zh.UstawStatusZK(UstawieniaMS.RezerwujStanyZK ? StatusyZK.Rezerwuj : StatusyZK.Nierezerwuj);
             else
                 zh.Zamowienie.SkutekMagazynowy = UstawieniaMS.SkutekMagazynowy == ESkutekMagazynowy.Wywolaj;
 

@@ -18,7 +18,7 @@ namespace Subiekt_IMP_MSA
 
             // Without a saved file the grid starts empty; a read error only warns, and the window
             // still opens.
-            if (PowiazaniaPlatnosciIDostaw.CzyXmlPowiazanIstenieje())
+            if (PowiazaniaPlatnosciIDostaw.CzyXmlPowiazanIstnieje())
             {
                 try
                 {

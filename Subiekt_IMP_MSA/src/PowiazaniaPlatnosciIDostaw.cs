@@ -31,7 +31,7 @@ namespace Subiekt_IMP_MSA
 
         public static List<PowiazanieMsSGT> ListaPowiazan = new List<PowiazanieMsSGT>();
 
-        public static bool CzyXmlPowiazanIstenieje() => File.Exists(PlikXml);
+        public static bool CzyXmlPowiazanIstnieje() => File.Exists(PlikXml);
 
         public static void DeserializujPowiazaniaXML()
         {

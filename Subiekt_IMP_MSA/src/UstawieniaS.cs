@@ -96,7 +96,7 @@ namespace Subiekt_IMP_MSA
         /// </summary>
         public static TypyDokumentow TypDokumentu = TypyDokumentow.AutoFsPai;
         public static ESkutekMagazynowy SkutekMagazynowy = ESkutekMagazynowy.Wywolaj;
-        public static bool RewzerwujStanyZK = false;
+        public static bool RezerwujStanyZK = false;
         public static Magazyn Magazyn;
         public static KategoriaDokumentu Kategoria;
         public static GrupaKh GrupaKh = null;
@@ -138,7 +138,7 @@ namespace Subiekt_IMP_MSA
             // bierzemy ustawienia programu i wpisujemy do obiektu statycznego
             TypDokumentu = Lista_TypyDokumentow.ElementAt(Subiekt_IMP_MSA.Properties.Settings.Default.UI_TypDokId);
             SkutekMagazynowy = Lista_SkutkiMag.ElementAt(Subiekt_IMP_MSA.Properties.Settings.Default.UI_SkutekMagIdx);
-            RewzerwujStanyZK = Subiekt_IMP_MSA.Properties.Settings.Default.UI_RezerwujStany;
+            RezerwujStanyZK = Subiekt_IMP_MSA.Properties.Settings.Default.UI_RezerwujStany;
             // znajdujemy magazyn o id z ustawien
             Magazyn = UstawieniaGlobalne.SgtHelper.Magazyny().FirstOrDefault(x => x.Id == Subiekt_IMP_MSA.Properties.Settings.Default.UI_MagId);
             // As with the warehouse, a missing category leaves Kategoria null.

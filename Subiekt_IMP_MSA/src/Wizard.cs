@@ -69,7 +69,7 @@ namespace Subiekt_IMP_MSA
             rozpoznawanieTwComboBox.SelectedIndex = UstawieniaMS.Lista_RozpoznawanieTw.IndexOf(UstawieniaMS.RozpoznawanieTowarow);
             gdyNieznalezionoTwComboBox.SelectedIndex = UstawieniaMS.Lista_GdyNieznalezionoTw.IndexOf(UstawieniaMS.GdyNieznalezionoTowaru);
             symbolTranspTextBox.Text = UstawieniaMS.SymbolUslugiTransportuSGT;
-            rezerwujStanyCheckBox.Checked = UstawieniaMS.RewzerwujStanyZK;
+            rezerwujStanyCheckBox.Checked = UstawieniaMS.RezerwujStanyZK;
             pobierajTranspCheckBox.Checked = UstawieniaMS.PobierajUslugeTransportu;
             detaliczniCheckBox.Checked = UstawieniaMS.DetaliczniJakoJednorazowi;
             kopiujNickCheckBox.Checked = UstawieniaMS.KopiujNickDoUwag;
@@ -157,7 +157,7 @@ namespace Subiekt_IMP_MSA
             }
             try
             {
-                if (PowiazaniaPlatnosciIDostaw.CzyXmlPowiazanIstenieje())
+                if (PowiazaniaPlatnosciIDostaw.CzyXmlPowiazanIstnieje())
                     PowiazaniaPlatnosciIDostaw.DeserializujPowiazaniaXML();
             }
             catch (Exception ex)

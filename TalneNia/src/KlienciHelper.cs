@@ -625,12 +625,12 @@ namespace TalneNia
 
                 if (!Funkcje.CzyPusty(preKontrahent.Address.Country))
                 {
-                    string wartoscPlik = preKontrahent.Address.Country.ToLower();
-                    if (wartoscPlik != "polska" && wartoscPlik != "pl" && wartoscPlik != "poland" && wartoscPlik != "pl-pl")
+                    string kraj = preKontrahent.Address.Country.ToLower();
+                    if (kraj != "polska" && kraj != "pl" && kraj != "poland" && kraj != "pl-pl")
                     {
                         // Matched case-insensitively against both the country name and the EU
                         // code. An unknown country keeps the old value and only raises a warning.
-                        Panstwo panstwo = SGTHelper.Panstwa().Where(p => p.Nazwa.ToLower() == wartoscPlik || p.KodUE.ToLower() == wartoscPlik).FirstOrDefault();
+                        Panstwo panstwo = SGTHelper.Panstwa().Where(p => p.Nazwa.ToLower() == kraj || p.KodUE.ToLower() == kraj).FirstOrDefault();
                         if (panstwo != null) kh.Panstwo = panstwo.ID;
                         else if (Worker != null)
                         {

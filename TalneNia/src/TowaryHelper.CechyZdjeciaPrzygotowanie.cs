@@ -260,7 +260,7 @@ namespace TalneNia
 
         private void PrzygotujDoZapisu(LinkerProductBase preTowar)
         {
-            int gt_subidomyslnastawkavat = 23;
+            int domyslnaStawkaVAT = 23;
             // A blank or whitespace-only unit becomes "szt.". This runs before the 10-character
             // cut and the cleaning.
             if (string.IsNullOrWhiteSpace(preTowar.Unity))
@@ -271,7 +271,7 @@ namespace TalneNia
             // Any negative tax rate is replaced with 23. Zero and positive rates are kept.
             if (preTowar.TaxRate < 0)
             {
-                preTowar.TaxRate = gt_subidomyslnastawkavat;
+                preTowar.TaxRate = domyslnaStawkaVAT;
             }
 
             // A null field skips its check, because a null length compared with > is false.

@@ -47,10 +47,10 @@ namespace TalneNia
                 comm.CommandText = insertQuery;
                 comm.CommandType = CommandTypeEnum.adCmdText;
 
-                Parameter pActiveEmployee = comm.CreateParameter("ctw_Id", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current);
-                comm.Parameters.Append(pActiveEmployee);
-                Parameter pEmployeeID = comm.CreateParameter("ctw_Nazwa", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 50, nazwa);
-                comm.Parameters.Append(pEmployeeID);
+                Parameter parametrId = comm.CreateParameter("ctw_Id", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current);
+                comm.Parameters.Append(parametrId);
+                Parameter parametrNazwa = comm.CreateParameter("ctw_Nazwa", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 50, nazwa);
+                comm.Parameters.Append(parametrNazwa);
 
                 object RecordsAffected = Type.Missing;
                 object parameters = Type.Missing;
@@ -62,10 +62,10 @@ namespace TalneNia
                 comm2.ActiveConnection = SubConn;
                 comm2.CommandText = "UPDATE ins_ident SET ido_wartosc = ? WHERE ido_nazwa = 'sl_CechaTw';";
                 comm2.CommandType = CommandTypeEnum.adCmdText;
-                Parameter pEmployeeID2 = comm2.CreateParameter("ido_wartosc", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current+1);
+                Parameter parametrWartosc = comm2.CreateParameter("ido_wartosc", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current+1);
                 RecordsAffected = Type.Missing;
                 parameters = Type.Missing;
-                comm2.Parameters.Append(pEmployeeID2);
+                comm2.Parameters.Append(parametrWartosc);
                 comm2.Execute(out RecordsAffected, ref parameters, (int)ExecuteOptionEnum.adExecuteNoRecords);
 
                 // The recordset is closed only here and in the catch block; it is left open until
@@ -116,10 +116,10 @@ namespace TalneNia
                 comm.CommandText = insertQuery;
                 comm.CommandType = CommandTypeEnum.adCmdText;
 
-                Parameter pActiveEmployee = comm.CreateParameter("grt_Id", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current);
-                comm.Parameters.Append(pActiveEmployee);
-                Parameter pEmployeeID = comm.CreateParameter("grt_Nazwa", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 50, nazwa);
-                comm.Parameters.Append(pEmployeeID);
+                Parameter parametrId = comm.CreateParameter("grt_Id", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current);
+                comm.Parameters.Append(parametrId);
+                Parameter parametrNazwa = comm.CreateParameter("grt_Nazwa", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 50, nazwa);
+                comm.Parameters.Append(parametrNazwa);
 
                 object RecordsAffected = Type.Missing;
                 object parameters = Type.Missing;
@@ -129,10 +129,10 @@ namespace TalneNia
                 comm2.ActiveConnection = SubConn;
                 comm2.CommandText = "UPDATE ins_ident SET ido_wartosc = ? WHERE ido_nazwa = 'sl_GrupaTw';";
                 comm2.CommandType = CommandTypeEnum.adCmdText;
-                Parameter pEmployeeID2 = comm2.CreateParameter("ido_wartosc", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current+1);
+                Parameter parametrWartosc = comm2.CreateParameter("ido_wartosc", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current+1);
                 RecordsAffected = Type.Missing;
                 parameters = Type.Missing;
-                comm2.Parameters.Append(pEmployeeID2);
+                comm2.Parameters.Append(parametrWartosc);
                 comm2.Execute(out RecordsAffected, ref parameters, (int)ExecuteOptionEnum.adExecuteNoRecords);
 
                 rs.Close();
@@ -290,15 +290,15 @@ namespace TalneNia
         /// Looks a product up by its exact name, truncated to 255 characters before quote doubling;
         /// -1 when not found or on error.
         /// </summary>
-        public int PobierzId(string opisTowaru)
+        public int PobierzId(string nazwaTowaru)
         {
             int id = -1;
-            opisTowaru = opisTowaru.Length > 255 ? opisTowaru.Substring(0, 255) : opisTowaru;
+            nazwaTowaru = nazwaTowaru.Length > 255 ? nazwaTowaru.Substring(0, 255) : nazwaTowaru;
             try
             {
-                opisTowaru = opisTowaru.Replace("'", "''");
+                nazwaTowaru = nazwaTowaru.Replace("'", "''");
                 Recordset rs = new Recordset();
-                string zapytanie = "SELECT tw_Id FROM tw__Towar WHERE tw_Nazwa = '" + opisTowaru + "'";
+                string zapytanie = "SELECT tw_Id FROM tw__Towar WHERE tw_Nazwa = '" + nazwaTowaru + "'";
                 rs.CursorLocation = CursorLocationEnum.adUseClient;
                 rs.Open(zapytanie, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
                 while (!rs.EOF)
@@ -398,10 +398,10 @@ namespace TalneNia
                 comm.CommandText = insertQuery;
                 comm.CommandType = CommandTypeEnum.adCmdText;
 
-                Parameter pActiveEmployee = comm.CreateParameter("mdt_Id", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current);
-                comm.Parameters.Append(pActiveEmployee);
-                Parameter pEmployeeID = comm.CreateParameter("mdt_Nazwa", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 50, nazwa);
-                comm.Parameters.Append(pEmployeeID);
+                Parameter parametrId = comm.CreateParameter("mdt_Id", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current);
+                comm.Parameters.Append(parametrId);
+                Parameter parametrNazwa = comm.CreateParameter("mdt_Nazwa", DataTypeEnum.adVarChar, ParameterDirectionEnum.adParamInput, 50, nazwa);
+                comm.Parameters.Append(parametrNazwa);
 
                 object RecordsAffected = Type.Missing;
                 object parameters = Type.Missing;
@@ -411,10 +411,10 @@ namespace TalneNia
                 comm2.ActiveConnection = SubConn;
                 comm2.CommandText = "UPDATE ins_ident SET ido_wartosc = ? WHERE ido_nazwa = 'sl_ModelTw';";
                 comm2.CommandType = CommandTypeEnum.adCmdText;
-                Parameter pEmployeeID2 = comm2.CreateParameter("ido_wartosc", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current + 1);
+                Parameter parametrWartosc = comm2.CreateParameter("ido_wartosc", DataTypeEnum.adInteger, ParameterDirectionEnum.adParamInput, 10000, current + 1);
                 RecordsAffected = Type.Missing;
                 parameters = Type.Missing;
-                comm2.Parameters.Append(pEmployeeID2);
+                comm2.Parameters.Append(parametrWartosc);
                 comm2.Execute(out RecordsAffected, ref parameters, (int)ExecuteOptionEnum.adExecuteNoRecords);
 
                 rs.Close();
@@ -531,7 +531,7 @@ namespace TalneNia
         /// </summary>
         public List<int> PobierzIdDostawcow()
         {
-            List<int> idProducentow = new List<int>();
+            List<int> idDostawcow = new List<int>();
             try
             {
                 Recordset rs = new Recordset();
@@ -540,8 +540,8 @@ namespace TalneNia
                 rs.Open(zapytanie, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
                 while (!rs.EOF)
                 {
-                    int idProducenta = (int)rs.Fields["tw_IdPodstDostawca"].Value;
-                    idProducentow.Add(idProducenta);
+                    int idDostawcy = (int)rs.Fields["tw_IdPodstDostawca"].Value;
+                    idDostawcow.Add(idDostawcy);
                     rs.MoveNext();
                 }
                 rs.Close();
@@ -550,7 +550,7 @@ namespace TalneNia
             {
                 throw new Exception("Błąd podczas pobierania Dostawców z bazy Subiekta: " + ex.Message);
             }
-            return idProducentow;
+            return idDostawcow;
         }
 
         /// <summary>
@@ -609,31 +609,31 @@ namespace TalneNia
         /// Finds the product by symbol equal to Reference and returns its latest change time, or
         /// MinValue when it is not found.
         /// </summary>
-        public DateTime NajstarszaDataModyfikacjiAsor(LinkerProductBase listaTw)
+        public DateTime NajstarszaDataModyfikacjiAsor(LinkerProductBase linkTw)
         {
             DateTime nDate = DateTime.MinValue;
-            InsERT.Towar con = null;
+            InsERT.Towar towar = null;
             try
             {
 
                 try
                 {
-                    // A lookup failure is treated like "not found", so con stays null.
-                    con = Znajdz(listaTw.Reference, ERozpoznajTowarWg.Symbol);
+                    // A lookup failure is treated like "not found", so towar stays null.
+                    towar = Znajdz(linkTw.Reference, ERozpoznajTowarWg.Symbol);
                 }
                 catch (Exception) { }
-                if (con != null)
+                if (towar != null)
                 {
-                    nDate = OstatniaZmianaTowaru(con.Identyfikator);
+                    nDate = OstatniaZmianaTowaru(towar.Identyfikator);
                     // The product object is closed after reading so it is not left open.
-                    con.Zamknij();
+                    towar.Zamknij();
                 }
             }
             catch (Exception)
             {
-                // con may be null here, so Zamknij is wrapped to suppress the resulting exception.
-                try { con.Zamknij(); } catch { }
-                con = null;
+                // towar may be null here, so Zamknij is wrapped to suppress the resulting exception.
+                try { towar.Zamknij(); } catch { }
+                towar = null;
 
             }
             return nDate;

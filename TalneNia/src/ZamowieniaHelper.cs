@@ -433,13 +433,13 @@ namespace TalneNia
             try
             {
                 Recordset rst = new Recordset();
-                string sciezka;
+                string zapytanie;
                 // The street is built the same way as in DodajAdresDostawy (both lines joined and
                 // trimmed), so an address added there can be found again by this exact-match
                 // query.
-                sciezka = "SELECT adrh_Id FROM adr_Historia WHERE (adrh_Nazwa = '" + preAdres.Name?.Replace("'", "''") + "' AND adrh_Ulica = '" + (preAdres.Name1Line + " " + preAdres.Name2Line)?.Trim().Replace("'", "''") + "'AND adrh_Kod = '" + preAdres.PostCode?.Replace("'", "''") + "'AND adrh_Miejscowosc = '" + preAdres.City?.Replace("'", "''") + "'AND adrh_IdPanstwo = " + idPanstwo + ")ORDER BY adrh_Id DESC";
+                zapytanie = "SELECT adrh_Id FROM adr_Historia WHERE (adrh_Nazwa = '" + preAdres.Name?.Replace("'", "''") + "' AND adrh_Ulica = '" + (preAdres.Name1Line + " " + preAdres.Name2Line)?.Trim().Replace("'", "''") + "'AND adrh_Kod = '" + preAdres.PostCode?.Replace("'", "''") + "'AND adrh_Miejscowosc = '" + preAdres.City?.Replace("'", "''") + "'AND adrh_IdPanstwo = " + idPanstwo + ")ORDER BY adrh_Id DESC";
                 rst.CursorLocation = CursorLocationEnum.adUseClient;
-                rst.Open(sciezka, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
+                rst.Open(zapytanie, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
                 // Only the first row, the highest adrh_Id because of the ORDER BY, is taken. Any
                 // query failure is swallowed and gives -1.
                 while (!rst.EOF)
@@ -544,13 +544,13 @@ namespace TalneNia
             {
                 if (idTw > 0)
                 {
-                    SuPozycja pozycjaUslugaTransportu = null;
-                    SuPozycja idDodanejPozycji = null;
+                    SuPozycja pozycjaDodatkowa = null;
+                    SuPozycja dodanaPozycja = null;
                     // The count of positions before Dodaj is kept so a position that the ERP adds
                     // on its own together with the product (the count grows by more than one) can
                     // be found at index count+2 (positions are numbered from 1, the product is at count+1).
-                    int czyJestUslugaTransportu = pozycjeZam.Liczba;
-                    idDodanejPozycji = (pozycjeZam.Dodaj(idTw));
+                    int liczbaPozycji = pozycjeZam.Liczba;
+                    dodanaPozycja = (pozycjeZam.Dodaj(idTw));
                     // Equal non-zero net and gross prices after discount are read as a VAT-free
                     // line, so the 0% rate is applied. First() throws if no 0% rate exists, so the
                     // null check never triggers.
@@ -559,75 +559,75 @@ namespace TalneNia
                         StawkaVAT stawka = SGTHelper.StawkiVAT().Where(s => s.Stawka == 0).First();
                         if (stawka != null)
                         {
-                            idDodanejPozycji.VatId = stawka.ID;
+                            dodanaPozycja.VatId = stawka.ID;
                         }
                     }
-                    if (pozycjeZam.Liczba > czyJestUslugaTransportu + 1)
+                    if (pozycjeZam.Liczba > liczbaPozycji + 1)
                     {
                         // When such an extra position appears, quantity is copied to both
                         // positions and each of the four prices is halved onto each. For example,
                         // a gross price of 100 gives 50 on each, so the pair still totals the shop
                         // price.
-                        pozycjaUslugaTransportu = pozycjeZam[czyJestUslugaTransportu + 2];
-                        pozycjaUslugaTransportu.IloscJm = prePozycja.Quantity;
+                        pozycjaDodatkowa = pozycjeZam[liczbaPozycji + 2];
+                        pozycjaDodatkowa.IloscJm = prePozycja.Quantity;
 
                         // Each price is set only when positive, so a zero or negative shop price
                         // leaves the ERP's default price in place.
                         if (prePozycja.UnitPriceNetto_NoDiscount > 0)
                         {
-                            pozycjaUslugaTransportu.CenaNettoPrzedRabatem = prePozycja.UnitPriceNetto_NoDiscount / 2;
+                            pozycjaDodatkowa.CenaNettoPrzedRabatem = prePozycja.UnitPriceNetto_NoDiscount / 2;
                         }
                         if (prePozycja.UnitPriceNetto_WithDiscount > 0)
                         {
-                            pozycjaUslugaTransportu.CenaNettoPoRabacie = prePozycja.UnitPriceNetto_WithDiscount / 2;
+                            pozycjaDodatkowa.CenaNettoPoRabacie = prePozycja.UnitPriceNetto_WithDiscount / 2;
                         }
                         if (prePozycja.UnitPriceBrutto_WithDiscount > 0)
                         {
-                            pozycjaUslugaTransportu.CenaBruttoPoRabacie = prePozycja.UnitPriceBrutto_WithDiscount / 2;
+                            pozycjaDodatkowa.CenaBruttoPoRabacie = prePozycja.UnitPriceBrutto_WithDiscount / 2;
                         }
                         if (prePozycja.UnitPriceBrutto_NoDiscount > 0)
                         {
-                            pozycjaUslugaTransportu.CenaBruttoPrzedRabatem = prePozycja.UnitPriceBrutto_NoDiscount / 2;
+                            pozycjaDodatkowa.CenaBruttoPrzedRabatem = prePozycja.UnitPriceBrutto_NoDiscount / 2;
                         }
 
-                        idDodanejPozycji.IloscJm = prePozycja.Quantity;
+                        dodanaPozycja.IloscJm = prePozycja.Quantity;
 
                         if (prePozycja.UnitPriceNetto_NoDiscount > 0)
                         {
-                            idDodanejPozycji.CenaNettoPrzedRabatem = prePozycja.UnitPriceNetto_NoDiscount / 2;
+                            dodanaPozycja.CenaNettoPrzedRabatem = prePozycja.UnitPriceNetto_NoDiscount / 2;
                         }
                         if (prePozycja.UnitPriceNetto_WithDiscount > 0)
                         {
-                            idDodanejPozycji.CenaNettoPoRabacie = prePozycja.UnitPriceNetto_WithDiscount / 2;
+                            dodanaPozycja.CenaNettoPoRabacie = prePozycja.UnitPriceNetto_WithDiscount / 2;
                         }
                         if (prePozycja.UnitPriceBrutto_WithDiscount > 0)
                         {
-                            idDodanejPozycji.CenaBruttoPoRabacie = prePozycja.UnitPriceBrutto_WithDiscount / 2;
+                            dodanaPozycja.CenaBruttoPoRabacie = prePozycja.UnitPriceBrutto_WithDiscount / 2;
                         }
                         if (prePozycja.UnitPriceBrutto_NoDiscount > 0)
                         {
-                            idDodanejPozycji.CenaBruttoPrzedRabatem = prePozycja.UnitPriceBrutto_NoDiscount / 2;
+                            dodanaPozycja.CenaBruttoPrzedRabatem = prePozycja.UnitPriceBrutto_NoDiscount / 2;
                         }
                     }
                     else
                     {
-                        idDodanejPozycji.IloscJm = prePozycja.Quantity;
+                        dodanaPozycja.IloscJm = prePozycja.Quantity;
 
                         if (prePozycja.UnitPriceNetto_NoDiscount > 0)
                         {
-                            idDodanejPozycji.CenaNettoPrzedRabatem = prePozycja.UnitPriceNetto_NoDiscount;
+                            dodanaPozycja.CenaNettoPrzedRabatem = prePozycja.UnitPriceNetto_NoDiscount;
                         }
                         if (prePozycja.UnitPriceNetto_WithDiscount > 0)
                         {
-                            idDodanejPozycji.CenaNettoPoRabacie = prePozycja.UnitPriceNetto_WithDiscount;
+                            dodanaPozycja.CenaNettoPoRabacie = prePozycja.UnitPriceNetto_WithDiscount;
                         }
                         if (prePozycja.UnitPriceBrutto_NoDiscount > 0)
                         {
-                            idDodanejPozycji.CenaBruttoPrzedRabatem = prePozycja.UnitPriceBrutto_NoDiscount;
+                            dodanaPozycja.CenaBruttoPrzedRabatem = prePozycja.UnitPriceBrutto_NoDiscount;
                         }
                         if (prePozycja.UnitPriceBrutto_WithDiscount > 0)
                         {
-                            idDodanejPozycji.CenaBruttoPoRabacie = prePozycja.UnitPriceBrutto_WithDiscount;
+                            dodanaPozycja.CenaBruttoPoRabacie = prePozycja.UnitPriceBrutto_WithDiscount;
                         }
                     }
                 }
@@ -711,7 +711,7 @@ namespace TalneNia
                 // which throws.
                 if (idTw > 0)
                 {
-                    SuPozycja idDodanejPozycji = (pozycjeZam.Dodaj(idTw));
+                    SuPozycja dodanaPozycja = (pozycjeZam.Dodaj(idTw));
                     // Here only the prices before discount are set. Equal non-zero net and gross
                     // prices also select the 0% VAT rate.
                     if (cenaNettoJm > 0 && cenaBruttoJm == cenaNettoJm)//po rabacie
@@ -719,17 +719,17 @@ namespace TalneNia
                         StawkaVAT stawka = SGTHelper.StawkiVAT().Where(s => s.Stawka == 0).First();
                         if (stawka != null)
                         {
-                            idDodanejPozycji.VatId = stawka.ID;
+                            dodanaPozycja.VatId = stawka.ID;
                         }
                     }
-                    idDodanejPozycji.IloscJm = ilosc;
+                    dodanaPozycja.IloscJm = ilosc;
                     if (cenaNettoJm > 0)
                     {
-                        idDodanejPozycji.CenaNettoPrzedRabatem = cenaNettoJm;
+                        dodanaPozycja.CenaNettoPrzedRabatem = cenaNettoJm;
                     }
                     if (cenaBruttoJm > 0)
                     {
-                        idDodanejPozycji.CenaBruttoPrzedRabatem = cenaBruttoJm;
+                        dodanaPozycja.CenaBruttoPrzedRabatem = cenaBruttoJm;
                     }
                 }
             }
@@ -775,12 +775,12 @@ namespace TalneNia
                 // match discards this document, logs a warning and returns 0, so callers must
                 // treat 0 as "already exists" and -1 as failure.
                 string numerOryg = Funkcje.CzyPusty(Zamowienie.NumerOryginalny) ? Zamowienie.Podtytul : Zamowienie.NumerOryginalny;
-                DbRetUni numerIsta = ZnajdzWgNrOryg(numerOryg, typDokumentuGT, Sub.MagazynId);
-                if (numerIsta != null)
+                DbRetUni istniejacy = ZnajdzWgNrOryg(numerOryg, typDokumentuGT, Sub.MagazynId);
+                if (istniejacy != null)
                 {
                     Magazyn magOld = SGTHelper.Magazyny().Where(x => x.Id == Sub.MagazynId).FirstOrDefault();
                     string Nazwa = (magOld != null ? magOld.Symbol : "ID=" + Sub.MagazynId.ToString());
-                    Worker?.ReportProgress(-1, new WiadomoscLoga("Zamówienie o nr oryginalnym " + numerOryg + " i na magazynie " + Nazwa + " już istnieje w Subiekcie pod numerem: " + numerIsta.Value, ERodzajInfo.Ostrzezenie));
+                    Worker?.ReportProgress(-1, new WiadomoscLoga("Zamówienie o nr oryginalnym " + numerOryg + " i na magazynie " + Nazwa + " już istnieje w Subiekcie pod numerem: " + istniejacy.Value, ERodzajInfo.Ostrzezenie));
                     Skasuj();
                     return 0;
                 }
@@ -929,15 +929,15 @@ namespace TalneNia
             {
                 numer_oryginalny = numer_oryginalny.Replace("'", "''");
                 Recordset rst = new Recordset();
-                string sciezka;
+                string zapytanie;
                 // The number matches either dok_NrPelnyOryg exactly, dok_Podtytul, or
                 // dok_NrPelnyOryg followed by a parenthesised suffix. Single quotes are doubled
                 // above so the value stays inside the string literal.
-                sciezka = "SELECT dok_Id, dok_NrPelny FROM dok__Dokument WHERE (dok_NrPelnyOryg = '" + numer_oryginalny + "' or dok_Podtytul = '" + numer_oryginalny + "' or dok_NrPelnyOryg like '" + numer_oryginalny + "(%)')";
-                sciezka = sciezka + " and dok_Typ = " + typ;
-                sciezka = sciezka + " and dok_MagId = " + idMag;
+                zapytanie = "SELECT dok_Id, dok_NrPelny FROM dok__Dokument WHERE (dok_NrPelnyOryg = '" + numer_oryginalny + "' or dok_Podtytul = '" + numer_oryginalny + "' or dok_NrPelnyOryg like '" + numer_oryginalny + "(%)')";
+                zapytanie = zapytanie + " and dok_Typ = " + typ;
+                zapytanie = zapytanie + " and dok_MagId = " + idMag;
                 rst.CursorLocation = CursorLocationEnum.adUseClient;
-                rst.Open(sciezka, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
+                rst.Open(zapytanie, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
                 // Only the first row is read; the loop exits at once through break.
                 while (!rst.EOF)
                 {
@@ -965,23 +965,23 @@ namespace TalneNia
             try
             {
                 Recordset rst = new Recordset();
-                string sciezka;
+                string zapytanie;
                 // Only type-16 documents from the last 30 days with a non-empty subtitle are
                 // listed. A query error gives an empty list.
-                sciezka = "SELECT dok_Id, dok_NrPelny, dok_Podtytul FROM dok__Dokument WHERE dok_Typ=16 AND dok_Podtytul != ''" + " " + " AND dok_DataWyst >= DATEADD(day, -30, GETDATE())";
+                zapytanie = "SELECT dok_Id, dok_NrPelny, dok_Podtytul FROM dok__Dokument WHERE dok_Typ=16 AND dok_Podtytul != ''" + " " + " AND dok_DataWyst >= DATEADD(day, -30, GETDATE())";
                 rst.CursorLocation = CursorLocationEnum.adUseClient;
-                rst.Open(sciezka, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
+                rst.Open(zapytanie, SubConn, CursorTypeEnum.adOpenForwardOnly, LockTypeEnum.adLockReadOnly, -1);
                 while (!rst.EOF)
                 {
                     int idErp = (int)rst.Fields["dok_Id"].Value;
                     string nrPelnyObcy = rst.Fields["dok_NrPelny"].Value.ToString();
                     string podtytul = rst.Fields["dok_Podtytul"].Value.ToString();
 
-                    LinkerOrder tmp_idsub = new LinkerOrder();
-                    tmp_idsub.ErpID = idErp;
-                    tmp_idsub.ErpOrderNumber = nrPelnyObcy;
-                    tmp_idsub.ShopOrderNumber = podtytul;
-                    pelneOpisy.Add(tmp_idsub);
+                    LinkerOrder zam = new LinkerOrder();
+                    zam.ErpID = idErp;
+                    zam.ErpOrderNumber = nrPelnyObcy;
+                    zam.ShopOrderNumber = podtytul;
+                    pelneOpisy.Add(zam);
                     rst.MoveNext();
                 }
                 rst.Close();
@@ -998,14 +998,14 @@ namespace TalneNia
                     break;
                 }
                 OnPostepPracZOpisem(i + 1, pelneOpisy.Count, "Sprawdzanie zamówień w Subiekcie");
-                int clientOid;
+                int idZamowieniaSklepu;
                 // Only subtitles that parse as int are returned. Documents with text subtitles are
                 // dropped.
-                if (int.TryParse(pelneOpisy[i].ShopOrderNumber, out clientOid))
+                if (int.TryParse(pelneOpisy[i].ShopOrderNumber, out idZamowieniaSklepu))
                 {
-                    LinkerOrder tmp_idsub = new LinkerOrder(clientOid, pelneOpisy[i].ErpID);
-                    tmp_idsub.ErpOrderNumber = pelneOpisy[i].ErpOrderNumber;
-                    idSub.Add(tmp_idsub);
+                    LinkerOrder zam = new LinkerOrder(idZamowieniaSklepu, pelneOpisy[i].ErpID);
+                    zam.ErpOrderNumber = pelneOpisy[i].ErpOrderNumber;
+                    idSub.Add(zam);
                 }
             }
             return idSub;
@@ -1014,20 +1014,20 @@ namespace TalneNia
         public string PobierzStatusFlaga(int idZK)
         {
             SuDokument dok = null;
-            string temp = null;
+            string nazwaFlagi = null;
             try
             {
                 dok = DokManager.Wczytaj(idZK);
                 // When reading fails, the document is closed if possible and null is returned.
                 if (!DBNull.Value.Equals(dok.FlagaNazwa))
                 {
-                    temp = dok.FlagaNazwa;
+                    nazwaFlagi = dok.FlagaNazwa;
                 }
                 dok.Zamknij();
             }
             catch (Exception) { try { dok.Zamknij(); } catch { } }
             dok = null;
-            return temp;
+            return nazwaFlagi;
         }
 
         private void Utworz(EnumsDlaComboBox.TypyDokumentow typ, LinkerOrder preZamowienie)

@@ -43,7 +43,7 @@ namespace Backend.Tests
             UstawieniaMS.Magazyn = f.Sgt.Magazyny().First();
             UstawieniaMS.Kategoria = null;
             UstawieniaMS.GrupaKh = null;
-            UstawieniaMS.RewzerwujStanyZK = false;
+            UstawieniaMS.RezerwujStanyZK = false;
             UstawieniaMS.SkutekMagazynowy = ESkutekMagazynowy.Wywolaj;
             UstawieniaMS.DataWystawieniaWlasna = false;
             UstawieniaMS.RozpoznawanieTowarow = ERozpoznawanieTowarow.Sygnatura_SymbolTw;
@@ -303,7 +303,7 @@ namespace Backend.Tests
             UstawieniaMS.TypDokumentu = TypyDokumentow.ZK;
             foreach (bool rezerwuj in new[] { true, false })
             {
-                UstawieniaMS.RewzerwujStanyZK = rezerwuj;
+                UstawieniaMS.RezerwujStanyZK = rezerwuj;
                 var w = Importuj(0);
                 Assert.Equal(rezerwuj ? 1 : 0, Dok("dok_Status", w));
                 Assert.Equal(rezerwuj, Dok("dok_Rezerwacja", w));

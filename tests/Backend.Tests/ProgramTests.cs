@@ -95,7 +95,7 @@ namespace Backend.Tests
             PowiazaniaPlatnosciIDostaw.SerializujPowiazaniaXML();
             PowiazaniaPlatnosciIDostaw.ListaPowiazan = new List<PowiazanieMsSGT>();
 
-            Assert.True(PowiazaniaPlatnosciIDostaw.CzyXmlPowiazanIstenieje());
+            Assert.True(PowiazaniaPlatnosciIDostaw.CzyXmlPowiazanIstnieje());
             PowiazaniaPlatnosciIDostaw.DeserializujPowiazaniaXML();
 
             Assert.Equal(new[] { $"Kurier DPD pobranie|{termin.ID}|{termin.Nazwa}", "Paczkomaty InPost|77|Przelew 7 dni" },

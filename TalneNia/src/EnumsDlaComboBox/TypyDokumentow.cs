@@ -37,9 +37,9 @@ namespace TalneNia.EnumsDlaComboBox
         /// ones made with the public parameterless constructor. Each field passes itself while it is
         /// still null, so Typ then points at the instance being made.
         /// </summary>
-        private TypyDokumentow(TypyDokumentow rozpoznawajWg, string nazwa, int typGT)
+        private TypyDokumentow(TypyDokumentow typ, string nazwa, int typGT)
         {
-            this.Typ = rozpoznawajWg ?? this;
+            this.Typ = typ ?? this;
             this.Nazwa = nazwa;
             this.Typ_GT = typGT;
         }
