@@ -14,7 +14,7 @@ namespace TalneNia
             List<ProductFeatureForOrder> atrybuty = new List<ProductFeatureForOrder>();
             foreach (InsERT.TwCecha cecha in tw.Cechy)
             {
-                string cechaText = (string)PobierzCeche(cecha.Id);
+                string cechaText = PobierzCeche(cecha.Id);
                 string nazwaCechy = Funkcje.PobierzNazwePrzedSeparatorem(cechaText, SGTHelper.Ustawienia.Towary_SeparatorAtrybutow);
                 string wartoscCechy = Funkcje.PobierzNazwePoSeparatorze(cechaText, SGTHelper.Ustawienia.Towary_SeparatorAtrybutow);
                 // A feature is skipped only when both the name and the value come out empty.
@@ -34,7 +34,7 @@ namespace TalneNia
             List<ProductFeatureForDescription> cechy = new List<ProductFeatureForDescription>();
             foreach (InsERT.TwCecha cecha in tw.Cechy)
             {
-                string cechaText = (string)PobierzCeche(cecha.Id);
+                string cechaText = PobierzCeche(cecha.Id);
                 string nazwaCechy = Funkcje.PobierzNazwePrzedSeparatorem(cechaText, SGTHelper.Ustawienia.Towary_SeparatorCech);
                 string wartoscCechy = Funkcje.PobierzNazwePoSeparatorze(cechaText, SGTHelper.Ustawienia.Towary_SeparatorCech);
                 if (nazwaCechy != "" || wartoscCechy != "")

@@ -32,35 +32,35 @@ namespace TalneNia
                         // Every failure in this switch, including a null towar or a missing
                         // product, ends in the empty catch below, so the method returns -1 rather
                         // than throwing; -1 therefore means both "not found" and "lookup failed".
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.NazwaTowaru:
                         towar = Znajdz(wartosc, ERozpoznajTowarWg.NazwaTowaru);
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.KodKreskowy:
                         towar = TwManager.WczytajTowarWg(wartosc, TowarParamWyszukEnum.gtaTowarWgKoduKreskowego);
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.SymbolDostawcy:
                         towar = Znajdz(wartosc, ERozpoznajTowarWg.SymbolDostawcy);
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.Opis:
                         towar = Znajdz(wartosc, ERozpoznajTowarWg.Opis);
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.AdresWWW:
                         towar = Znajdz(wartosc, ERozpoznajTowarWg.AdresWWW);
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.Uwagi:
                         towar = Znajdz(wartosc, ERozpoznajTowarWg.Uwagi);
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     case ERozpoznajTowarWg.PwStd:
                         towar = Znajdz(wartosc, ERozpoznajTowarWg.PwStd);
-                        identyfikator = (int)(dynamic)towar.Identyfikator;
+                        identyfikator = (int)towar.Identyfikator;
                         break;
                     // Any other ERozpoznajTowarWg value performs no lookup and yields -1.
                     default: break;
@@ -97,7 +97,7 @@ namespace TalneNia
                         if (!Funkcje.CzyPusty(preProduct.Reference))
                         {
                             towar = TwManager.WczytajTowarWg(preProduct.Reference, InsERT.TowarParamWyszukEnum.gtaTowarWgSymbolu);
-                            identyfikator = (int)(dynamic)towar.Identyfikator;
+                            identyfikator = (int)towar.Identyfikator;
                         }
                         else
                         {
@@ -111,7 +111,7 @@ namespace TalneNia
                         if (!Funkcje.CzyPusty(preProduct.Name))
                         {
                             towar = Znajdz(preProduct.Name, ERozpoznajTowarWg.NazwaTowaru);
-                            identyfikator = (int)(dynamic)towar.Identyfikator;
+                            identyfikator = (int)towar.Identyfikator;
                         }
                         else
                         {
@@ -125,7 +125,7 @@ namespace TalneNia
                         if (preProduct.BarCodes.Count > 0 && !Funkcje.CzyPusty(preProduct.BarCodes[0]))
                         {
                             towar = TwManager.WczytajTowarWg(preProduct.BarCodes[0], InsERT.TowarParamWyszukEnum.gtaTowarWgKoduKreskowego);
-                            identyfikator = (int)(dynamic)towar.Identyfikator;
+                            identyfikator = (int)towar.Identyfikator;
                         }
                         else
                         {
@@ -137,7 +137,7 @@ namespace TalneNia
                         if (!Funkcje.CzyPusty(preProduct.SupplierReference))
                         {
                             towar = Znajdz(preProduct.SupplierReference, ERozpoznajTowarWg.SymbolDostawcy);
-                            identyfikator = (int)(dynamic)towar.Identyfikator;
+                            identyfikator = (int)towar.Identyfikator;
                         }
                         else
                         {
@@ -187,9 +187,9 @@ namespace TalneNia
                 // The model is named after the base product, and UzupelnijDaneModelu and
                 // DodajWariant later match that name case-insensitively.
                 EltarelModel asorModel = new EltarelModel();
-                asorModel.Symbol = (string)(dynamic)towarBazowy.Symbol;
-                asorModel.Nazwa = (string)(dynamic)towarBazowy.Nazwa;
-                asorModel.Opis = (string)(dynamic)towarBazowy.Opis;
+                asorModel.Symbol = (string)towarBazowy.Symbol;
+                asorModel.Nazwa = (string)towarBazowy.Nazwa;
+                asorModel.Opis = (string)towarBazowy.Opis;
                 towarBazowy.Zamknij(); //zwalnianie z użycia
                 towarBazowy = null;
 
@@ -206,7 +206,7 @@ namespace TalneNia
                     }
 
                     EltarelWariantModelu wariant = new EltarelWariantModelu(idTowar);
-                    wariant.Symbol = (string)(dynamic)towarWariant.Symbol;
+                    wariant.Symbol = (string)towarWariant.Symbol;
                     // The variant is released as soon as its symbol is read, because DodajWariant
                     // reloads it by id and must be able to open it again.
                     towarWariant.Zamknij(); //zwalnianie z użycia
@@ -245,7 +245,7 @@ namespace TalneNia
                             throw new Exception("Nie znaleziono w Subiekcie wariantu. Szukany symbol: " + linkTw.Combinations[w].ProductData.Reference);
                         }
                         EltarelWariantModelu wariant = new EltarelWariantModelu(idTowar);
-                        wariant.Symbol = (string)(dynamic)towarWariant.Symbol;
+                        wariant.Symbol = (string)towarWariant.Symbol;
                         towarWariant.Zamknij(); //zwalnianie z użycia
                         towarWariant = null;
 
@@ -504,7 +504,7 @@ namespace TalneNia
                 // Same one-based percentage as in DodajAktualizujModel: with 3 variants the values
                 // are 33, 66 and 100, as the cast truncates.
                 int procent = (int)(Convert.ToDecimal(i + 1) / Convert.ToDecimal(wszystkieWarianty.Count) * 100);
-                string symbolTw = (string)(dynamic)tw.Symbol;
+                string symbolTw = (string)tw.Symbol;
                 try
                 {
                     tw.ModelId = DBNull.Value;

@@ -12,8 +12,6 @@ namespace TalneNia
         //wczytuje dane towaru do wskazanych pól (uwzględnia pola podlegające edycji w zależności od ustawień aplikacji)
         private void WczytajDaneTowaru(Towar tw, LinkerProductBase preTowar, bool aktualizacja = false)
          {
-            int wb = 1;
-            int wc = 100;
             PrzygotujDoZapisu(preTowar);
 
             // Only a missing symbol with automatic symbols switched off stops the import; with
@@ -119,13 +117,13 @@ namespace TalneNia
             {
                 // Shop dimensions are divided by 100 before storing, e.g. Height 250 gives 2.5;
                 // values of zero or below leave the card field unchanged.
-                if (preTowar.Height > 0) tw.Wysokosc = (decimal)preTowar.Height / 100;
-                if (preTowar.Width > 0) tw.Szerokosc = (decimal)preTowar.Width / 100;
-                if (preTowar.Depth > 0) tw.Glebokosc = (decimal)preTowar.Depth / 100;
+                if (preTowar.Height > 0) tw.Wysokosc = preTowar.Height / 100;
+                if (preTowar.Width > 0) tw.Szerokosc = preTowar.Width / 100;
+                if (preTowar.Depth > 0) tw.Glebokosc = preTowar.Depth / 100;
                 // Volume is set only when all three dimensions are positive, as the product of the
                 // scaled values, e.g. 200, 50 and 10 give 2 * 0.5 * 0.1 = 0.1.
                 if ((preTowar.Height > 0) && (preTowar.Width > 0) && (preTowar.Depth > 0))
-                    tw.Objetosc = ((decimal)preTowar.Height / 100) * ((decimal)preTowar.Width / 100) * ((decimal)preTowar.Depth / 100);
+                    tw.Objetosc = (preTowar.Height / 100) * (preTowar.Width / 100) * (preTowar.Depth / 100);
                 if (preTowar.Weight > 0) tw.Masa = preTowar.Weight;
             }
             catch (Exception e)
@@ -143,7 +141,7 @@ namespace TalneNia
                     {
                         // A rate given as a fraction below 1 is scaled to percent, e.g. 0.23
                         // becomes 23; rates of 1 or more are kept as given.
-                        if (preTowar.TaxRate < wb) preTowar.TaxRate = preTowar.TaxRate * wc;
+                        if (preTowar.TaxRate < 1) preTowar.TaxRate = preTowar.TaxRate * 100;
 
                         // A rate matches on its numeric value or on its symbol text, with and
                         // without case folding.

@@ -25,7 +25,7 @@ namespace TalneNia
 
         public SuDokument Zamowienie;
         private SuPozycje pozycjeZam;
-        private int typDokumentuGT = 16;
+        private int typDokumentuGT = EnumsDlaComboBox.TypyDokumentow.ZK.Typ_GT;
 
         private enum EPoziomCen
         {
@@ -760,9 +760,7 @@ namespace TalneNia
             // Przelicz runs first so that KwotaDoZaplaty is current before the document discount
             // is fitted to reach the requested total.
             Zamowienie.Przelicz();
-            decimal roznicaWRabacie = Zamowienie.KwotaDoZaplaty;
             Zamowienie.NadajRabatDoWartosci(kwotaDoZaplaty);
-            roznicaWRabacie = Zamowienie.KwotaDoZaplaty;
         }
 
         public int Zapisz(LinkerOrder preZam)
